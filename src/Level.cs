@@ -153,11 +153,11 @@ public class Level : MonoBehaviour
 		while ((gatewayDirection + 2) % 4 == lastGateway) {
 			gatewayDirection = Random.Range (0, 3);
 		}
-		int gatewayVal = lastGateway == -1 ? 6 : Random.Range (1, 9);
+		int gatewayVal = lastGateway == -1 ? 6 : Random.Range (1, 8);
 		// Reusing the same wall requires a different gap position.
 		if (gatewayDirection == lastGateway) {
 			while(gatewayVal == lastGatewayVal){
-				gatewayVal = Random.Range(1,9);
+				gatewayVal = Random.Range(1,8);
 			}
 		}
 		ArrayList gatewayObstacles = new ArrayList();
