@@ -23,8 +23,9 @@ public class Tests
 		System.Console.SetOut (output);
 		if (line == "frame") {
 			Example.Frame ();
+		} else {
+			Example.Handle (line);
 		}
-		Example.Handle (line);
 		return output.ToString ();
 	}
 
