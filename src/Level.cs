@@ -90,7 +90,7 @@ public class Level : MonoBehaviour
 		int order = 10;
 		Sprite sprite = wallSprite;
 		if (dir == gateWayDir) {
-			if (idx == val || idx == val + 1) {
+			if (isExit) {
 				sprite = (idx == val ? exitSprite1 : exitSprite2);
 			}
 		}
