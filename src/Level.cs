@@ -81,15 +81,15 @@ public class Level : MonoBehaviour
 		return brick;
 	}
 
-	private void drawBrick (float x, float y, int dir, int gateWayDir, int idx, int val, ArrayList obsArray)
+	private void drawBrick (float x, float y, int gatewayDir, int wallDir, int idx, int val, ArrayList obsArray)
 	{
-		// Exit gap is two bricks at indexes val and val+1 on the wall whose index equals dir.
+		// Exit gap is two bricks at indexes val and val+1 where wallDir equals gatewayDir.
 		bool isExit = (idx == val || idx == val + 1);
 		bool isEntry = false;
 		GameObject brick;
 		int order = 10;
 		Sprite sprite = wallSprite;
-		if (dir == gateWayDir) {
+		if (gatewayDir == wallDir) {
 			if (isExit) {
 				sprite = (idx == val ? exitSprite1 : exitSprite2);
 			}
@@ -97,7 +97,7 @@ public class Level : MonoBehaviour
 		// Entry marks the wall opposite the previous exit, with the index mirrored because
 		// opposite walls run in reverse order. With nbBlocks 10 and a previous gap at 3, the entry
 		// is at 5 and 6.
-		if (lastGateway == (gateWayDir + 2) % 4) {
+		if (lastGateway == (wallDir + 2) % 4) {
 			if (idx == gm.nbBlocks - lastGatewayVal - 2 || idx == gm.nbBlocks - lastGatewayVal - 1) {
 				sprite = (idx == gm.nbBlocks - lastGatewayVal - 2 ? entrySprite1 : entrySprite2);
 				order = 9;
@@ -111,7 +111,7 @@ public class Level : MonoBehaviour
 			order = 9;
 		}
 		brick = createBrick (sprite);
-		if (dir == gateWayDir && isExit) {
+		if (gatewayDir == wallDir && isExit) {
 			brick.tag = "gateway";
 			brick.GetComponent<Renderer> ().enabled = true;
 		} else {
@@ -121,8 +121,8 @@ public class Level : MonoBehaviour
 
 		brick.transform.position = new Vector3 (x, y, order);
 		brick.transform.parent = levelRoot.transform;
-		brick.transform.localRotation = Quaternion.Euler (0, 0, -gateWayDir * 90);	
-		if ((dir == gateWayDir && isExit) || isEntry) {
+		brick.transform.localRotation = Quaternion.Euler (0, 0, -wallDir * 90);	
+		if ((gatewayDir == wallDir && isExit) || isEntry) {
 			obsArray.Add (brick.transform.position);
 		}
 	}
