@@ -188,9 +188,9 @@ public class Level : MonoBehaviour
 				foreach (Vector3 v in gatewayObstacles) {
 					float dist = Vector3.Distance (pos, v);
 					float distArena = Vector3.Distance(pos, arena);
-					float dist2 = (o<gatewaysAdded)?4 * gm.blockSize : gm.blockSize;
-					float dist3 = (gm.gameOver)? 3*gm.blockSize : 0;
-					if (dist < dist2 || distArena < dist3) {
+					float minDist = (o<gatewaysAdded)?4 * gm.blockSize : gm.blockSize;
+					float minDistArena = (gm.gameOver)? 3*gm.blockSize : 0;
+					if (dist < minDist || distArena < minDistArena) {
 						pos = Vector3.zero;
 						break;
 					}
